@@ -1,7 +1,8 @@
 namespace Juspay_AutoDebit
 {
-    public class Order_7
+    public class Order
     {
+        public string proposal_id { get; set; }
         public string order_id { get; set; }
         public string amount { get; set; }
         public string customer_id { get; set; }
@@ -24,7 +25,7 @@ namespace Juspay_AutoDebit
 
     public class Bancs_Req_Struct
     {
-        public Order_7 order { get; set; }
+        public Order order { get; set; }
         public string merchant_id { get; set; }
         public string mandate_id { get; set; }
         public string format { get; set; }

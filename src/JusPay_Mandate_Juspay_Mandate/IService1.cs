@@ -19,6 +19,6 @@ namespace Juspay_AutoDebit
 
         [OperationContract]
         [WebInvoke(UriTemplate = "/JusPay_WebHook", RequestFormat = WebMessageFormat.Json, ResponseFormat = WebMessageFormat.Json, Method = "POST")]
-        string ProcessWebHook(Message req);
+        string ProcessWebHook(System.ServiceModel.Channels.Message req);
     }
 }

@@ -7,6 +7,12 @@ namespace Juspay_AutoDebit
   public string mandate_id { get; set; }
   public string format { get; set; }
  }
+ public class JusPay_Failure_Resp_Struct
+ {
+  public string status { get; set; }
+  public string error_code { get; set; }
+  public string error_message { get; set; }
+ }
  public class ResponseBody
  {
   public string responseCode { get; set; }

@@ -8,6 +8,9 @@ namespace Juspay_AutoDebit
   public string attributeName { get; set; }
   public object attributeValue { get; set; }
  }
+ public class ContactDetail
+ {
+ }
  public class Member
  {
   public string indvOrOrg { get; set; }

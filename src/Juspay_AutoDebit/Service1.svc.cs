@@ -99,7 +99,7 @@ namespace Juspay_AutoDebit
             }
         }
 
-        public string ProcessWebHook(Message req)
+        public string ProcessWebHook(System.ServiceModel.Channels.Message req)
         {
             Hashtable hashParam = new Hashtable();
             DAL dal = new DAL();
@@ -131,7 +131,7 @@ namespace Juspay_AutoDebit
             string caeteMandateUpdate = ConfigurationManager.AppSettings["createMandateUpdate"];
             string savePropResp = string.Empty, colpreResp = string.Empty, issueQuoteResp = string.Empty, issuePolResp = string.Empty, caeteMandateUpdateResp = string.Empty;
             Order_1 order = webHookReq.content.order;
-            string pgResp = order.payment_gateway_response;
+            PaymentGatewayResponse pgResp = order.payment_gateway_response;
             TxnDetail txnDetail = new TxnDetail();
             txnDetail = order.txn_detail;
             string eventName = webHookReq.event_name;
