@@ -746,6 +746,7 @@ namespace Juspay_AutoDebit
                 }
                 HttpWebResponse response = (HttpWebResponse)httpWebRequest.GetResponse();
                 string jsonResponse = new StreamReader((response.GetResponseStream()), Encoding.UTF8).ReadToEnd();
+                response.Close();
                 responseJson = jsonResponse;
                 return true;
             }
