@@ -34,8 +34,8 @@ namespace Juspay_AutoDebit.Tests
             Assert.Equal("TK" + proposal, (string)sent["mandate_id"]);
             Assert.Equal((string)answer["order_id"], (string)sent["order"]["order_id"]);
             Assert.Equal(new[] { proposal, "Asha Rao", "PC200", "IMD9" }, new[] { (string)sent["order"]["udf1"], (string)sent["order"]["udf2"], (string)sent["order"]["udf3"], (string)sent["order"]["udf4"] });
-            Assert.Equal(answer, JObject.Parse((string)rows[0][3]));
-            Assert.Equal(answer, JObject.Parse((string)rows[1][3]));
+            Assert.Equal(answer.ToString(), JObject.Parse((string)rows[0][3]).ToString());
+            Assert.Equal(answer.ToString(), JObject.Parse((string)rows[1][3]).ToString());
         }
 
         [Fact]
@@ -53,7 +53,7 @@ namespace Juspay_AutoDebit.Tests
             List<object[]> rows = ServiceFixture.LogRowsAfter(last);
             Assert.Equal(new object[] { "createMandateUpdate", "collectPremium", "IssueQuote", "IssuePolicy" }, rows.GetRange(1, rows.Count - 1).ConvertAll(row => (object)KeyOf((string)row[1])));
             Assert.All(rows.GetRange(1, 4), row => Assert.Equal("200", (string)JObject.Parse((string)row[3])["response"]["responseCode"]));
-            Assert.Equal(answer, JObject.Parse((string)rows[0][3]));
+            Assert.Equal(answer.ToString(), JObject.Parse((string)rows[0][3]).ToString());
         }
 
         [Fact]

@@ -61,8 +61,11 @@ namespace Juspay_AutoDebit.Tests
 
         public static int LastLogId()
         {
-            List<object[]> rows = LogRowsAfter(0);
-            return rows.Count == 0 ? 0 : (int)rows[rows.Count - 1][0];
+            using (MySqlConnection connection = new MySqlConnection(ConfigurationManager.ConnectionStrings["Juspay_AutoDebit"].ConnectionString))
+            {
+                connection.Open();
+                return Convert.ToInt32(new MySqlCommand("SELECT IFNULL(MAX(ServiceId), 0) FROM TPA_ServiceLog", connection).ExecuteScalar());
+            }
         }
 
         public static string NewProposal()
