@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Configuration;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 

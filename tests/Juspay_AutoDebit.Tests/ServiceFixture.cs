@@ -17,6 +17,7 @@ namespace Juspay_AutoDebit.Tests
     public class ServiceFixture : IDisposable
     {
         public static readonly string BaseAddress = ConfigurationManager.AppSettings["baseAddress"];
+        static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["Juspay_AutoDebit"].ConnectionString;
         WebServiceHost host = new WebServiceHost(typeof(Service1), new Uri(BaseAddress));
         HttpClient client = new HttpClient();
 
@@ -43,7 +44,7 @@ namespace Juspay_AutoDebit.Tests
         public static List<object[]> LogRowsAfter(int id)
         {
             List<object[]> rows = new List<object[]>();
-            using (MySqlConnection connection = new MySqlConnection(ConfigurationManager.ConnectionStrings["Juspay_AutoDebit"].ConnectionString))
+            using (MySqlConnection connection = new MySqlConnection(ConnectionString))
             {
                 connection.Open();
                 MySqlCommand command = new MySqlCommand("SELECT ServiceId, RequestUri, RequestMessage, ResponseMessage FROM TPA_ServiceLog WHERE ServiceId > @id ORDER BY ServiceId", connection);
@@ -61,7 +62,7 @@ namespace Juspay_AutoDebit.Tests
 
         public static int LastLogId()
         {
-            using (MySqlConnection connection = new MySqlConnection(ConfigurationManager.ConnectionStrings["Juspay_AutoDebit"].ConnectionString))
+            using (MySqlConnection connection = new MySqlConnection(ConnectionString))
             {
                 connection.Open();
                 return Convert.ToInt32(new MySqlCommand("SELECT IFNULL(MAX(ServiceId), 0) FROM TPA_ServiceLog", connection).ExecuteScalar());
