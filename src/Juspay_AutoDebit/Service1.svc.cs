@@ -365,7 +365,7 @@ namespace Juspay_AutoDebit
                 else //Debit Status Success/Failure
                 {
                     #region CreateUpdateMandate
-                    string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, txnDetail.order_id, ReturnCollDate(txnDetail.created.ToString()), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
+                    string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created.ToString()), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
                     hashParam.Clear();
                     hashParam.Add("@RequestUri", caeteMandateUpdate);
                     hashParam.Add("@RequestMessage", createMandateUpdateReqStr);

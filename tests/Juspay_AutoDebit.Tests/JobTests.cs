@@ -69,6 +69,7 @@ namespace Juspay_AutoDebit.Tests
             Assert.Equal(2, rows.Count);
             Assert.Equal("createMandateUpdate", KeyOf((string)rows[1][1]));
             Assert.Equal("AUTHORIZATION_FAILED", (string)JObject.Parse((string)rows[1][2])["debitStatus"]);
+            Assert.Equal(proposal, (string)JObject.Parse((string)rows[1][2])["proposalNumber"]);
         }
 
         [Theory]
