@@ -68,8 +68,9 @@ namespace Juspay_AutoDebit.Tests
             List<object[]> rows = ServiceFixture.LogRowsAfter(last);
             Assert.Equal(2, rows.Count);
             Assert.Equal("createMandateUpdate", KeyOf((string)rows[1][1]));
-            Assert.Equal("AUTHORIZATION_FAILED", (string)JObject.Parse((string)rows[1][2])["debitStatus"]);
-            Assert.Equal(proposal, (string)JObject.Parse((string)rows[1][2])["proposalNumber"]);
+            JObject sent = JObject.Parse((string)rows[1][2]);
+            Assert.Equal("AUTHORIZATION_FAILED", (string)sent["debitStatus"]);
+            Assert.Equal(proposal, (string)sent["proposalNumber"]);
         }
 
         [Theory]
