@@ -40,7 +40,7 @@ namespace Juspay_AutoDebit
         public string mandateStartDate { get; set; }
     }
 
-    public class Response_7
+    public class MandateResponse
     {
         public string responseCode { get; set; }
         public string responseMessage { get; set; }
@@ -82,7 +82,7 @@ namespace Juspay_AutoDebit
         public string iFSCCode { get; set; }
         public string mICRCode { get; set; }
         public string mandateStartDate { get; set; }
-        public Response_7 response { get; set; }
+        public MandateResponse response { get; set; }
         public string customerID { get; set; }
         public string mandateEndDate { get; set; }
         public string registrationStatus { get; set; }

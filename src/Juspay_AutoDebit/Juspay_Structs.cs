@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 #region   Structures
 namespace Juspay_AutoDebit
 {
-    public class Order_1
+    public class WebHookOrder
     {
         public string payment_method { get; set; }
         public string customer_phone { get; set; }

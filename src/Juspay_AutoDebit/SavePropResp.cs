@@ -53,7 +53,7 @@ namespace Juspay_AutoDebit
   public string name { get; set; }
   public string value { get; set; }
  }
- public class Response_1
+ public class ProposalResponse
  {
   public string responseCode { get; set; }
   public string responseMessage { get; set; }
@@ -77,6 +77,6 @@ namespace Juspay_AutoDebit
   public PemiumDetails pemiumDetails { get; set; }
   public object issueQuoteResponse { get; set; }
   public List<Member> members { get; set; }
-  public Response_1 response { get; set; }
+  public ProposalResponse response { get; set; }
  }
 }

@@ -130,7 +130,7 @@ namespace Juspay_AutoDebit
             string SaveProposal = ConfigurationManager.AppSettings["saveProposal"];
             string caeteMandateUpdate = ConfigurationManager.AppSettings["createMandateUpdate"];
             string savePropResp = string.Empty, colpreResp = string.Empty, issueQuoteResp = string.Empty, issuePolResp = string.Empty, caeteMandateUpdateResp = string.Empty;
-            Order_1 order = webHookReq.content.order;
+            WebHookOrder order = webHookReq.content.order;
             PaymentGatewayResponse pgResp = order.payment_gateway_response;
             TxnDetail txnDetail = new TxnDetail();
             txnDetail = order.txn_detail;
@@ -787,7 +787,7 @@ namespace Juspay_AutoDebit
 
     public class Content
     {
-        public Order_1 order { get; set; }
+        public WebHookOrder order { get; set; }
     }
 
     public class AdditionalInfo
