@@ -109,15 +109,15 @@ namespace Juspay_AutoDebit
             xmlDoc.Load(reader);
             string xmlString = xmlDoc.InnerXml;
             WebHookReq webHookReq = new WebHookReq();
-            using (StringReader textReader = new StringReader(xmlString)) { using (XmlReader reader1 = XmlReader.Create(textReader)) { webHookReq = (WebHookReq)new DataContractJsonSerializer(typeof(WebHookReq)).ReadObject(reader1); } }
+            using (StringReader textReader = new StringReader(xmlString)) { using (XmlReader xmlReader = XmlReader.Create(textReader)) { webHookReq = (WebHookReq)new DataContractJsonSerializer(typeof(WebHookReq)).ReadObject(xmlReader); } }
             string jsonMessage = string.Empty;
-            using (var stream1 = new MemoryStream())
+            using (var stream = new MemoryStream())
             {
-                new DataContractJsonSerializer(typeof(WebHookReq)).WriteObject(stream1, webHookReq);
-                stream1.Position = 0;
-                using (var reader1 = new StreamReader(stream1))
+                new DataContractJsonSerializer(typeof(WebHookReq)).WriteObject(stream, webHookReq);
+                stream.Position = 0;
+                using (var streamReader = new StreamReader(stream))
                 {
-                    jsonMessage = reader1.ReadToEnd();
+                    jsonMessage = streamReader.ReadToEnd();
                 }
             }
             hashParam.Clear();
@@ -128,8 +128,8 @@ namespace Juspay_AutoDebit
             string IssueQuote = ConfigurationManager.AppSettings["IssueQuote"];
             string IssuePolicy = ConfigurationManager.AppSettings["IssuePolicy"];
             string SaveProposal = ConfigurationManager.AppSettings["saveProposal"];
-            string caeteMandateUpdate = ConfigurationManager.AppSettings["createMandateUpdate"];
-            string savePropResp = string.Empty, colpreResp = string.Empty, issueQuoteResp = string.Empty, issuePolResp = string.Empty, caeteMandateUpdateResp = string.Empty;
+            string createMandateUpdate = ConfigurationManager.AppSettings["createMandateUpdate"];
+            string savePropResp = string.Empty, colpreResp = string.Empty, issueQuoteResp = string.Empty, issuePolResp = string.Empty, createMandateUpdateResp = string.Empty;
             WebHookOrder order = webHookReq.content.order;
             PaymentGatewayResponse pgResp = order.payment_gateway_response;
             TxnDetail txnDetail = new TxnDetail();
@@ -145,17 +145,17 @@ namespace Juspay_AutoDebit
                     #region CreateUpdateMandate
                     string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created.ToString()), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
                     hashParam.Clear();
-                    hashParam.Add("@RequestUri", caeteMandateUpdate);
+                    hashParam.Add("@RequestUri", createMandateUpdate);
                     hashParam.Add("@RequestMessage", createMandateUpdateReqStr);
                     serviceId2 = dal.execute_sprc_with_return("sp_TPA_InsertServiceLog", hashParam);
-                    IssueApi(createMandateUpdateReqStr, ref caeteMandateUpdateResp, caeteMandateUpdate);
+                    IssueApi(createMandateUpdateReqStr, ref createMandateUpdateResp, createMandateUpdate);
                     hashParam.Clear();
                     hashParam.Add("@Id", serviceId2);
-                    hashParam.Add("@ResMessage", caeteMandateUpdateResp);
+                    hashParam.Add("@ResMessage", createMandateUpdateResp);
                     dal.execute_sprc("SP_UpdateLogs", hashParam);
-                    if (caeteMandateUpdateResp != null && caeteMandateUpdateResp != string.Empty && !caeteMandateUpdateResp.Contains("Not Found"))
+                    if (createMandateUpdateResp != null && createMandateUpdateResp != string.Empty && !createMandateUpdateResp.Contains("Not Found"))
                     {
-                        CreateUpdateMandateRespStruct createUpdateMandateResp = JsonConvert.DeserializeObject<CreateUpdateMandateRespStruct>(caeteMandateUpdateResp);
+                        CreateUpdateMandateRespStruct createUpdateMandateResp = JsonConvert.DeserializeObject<CreateUpdateMandateRespStruct>(createMandateUpdateResp);
                         if (createUpdateMandateResp.response.responseCode.Equals("200"))
                         {
                             #region CollectPremium 
@@ -367,17 +367,17 @@ namespace Juspay_AutoDebit
                     #region CreateUpdateMandate
                     string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created.ToString()), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
                     hashParam.Clear();
-                    hashParam.Add("@RequestUri", caeteMandateUpdate);
+                    hashParam.Add("@RequestUri", createMandateUpdate);
                     hashParam.Add("@RequestMessage", createMandateUpdateReqStr);
                     serviceId2 = dal.execute_sprc_with_return("sp_TPA_InsertServiceLog", hashParam);
-                    IssueApi(createMandateUpdateReqStr, ref caeteMandateUpdateResp, caeteMandateUpdate);
+                    IssueApi(createMandateUpdateReqStr, ref createMandateUpdateResp, createMandateUpdate);
                     hashParam.Clear();
                     hashParam.Add("@Id", serviceId2);
-                    hashParam.Add("@ResMessage", caeteMandateUpdateResp);
+                    hashParam.Add("@ResMessage", createMandateUpdateResp);
                     dal.execute_sprc("SP_UpdateLogs", hashParam);
-                    if (caeteMandateUpdateResp != null && caeteMandateUpdateResp != string.Empty && !caeteMandateUpdateResp.Contains("404 Not Found"))
+                    if (createMandateUpdateResp != null && createMandateUpdateResp != string.Empty && !createMandateUpdateResp.Contains("404 Not Found"))
                     {
-                        CreateUpdateMandateRespStruct createUpdateMandateResp = JsonConvert.DeserializeObject<CreateUpdateMandateRespStruct>(caeteMandateUpdateResp);
+                        CreateUpdateMandateRespStruct createUpdateMandateResp = JsonConvert.DeserializeObject<CreateUpdateMandateRespStruct>(createMandateUpdateResp);
 
                         ResponseBody responseBody = new ResponseBody();
                         if (createUpdateMandateResp.response.responseCode == "200")
@@ -411,7 +411,7 @@ namespace Juspay_AutoDebit
                     }
                     else
                     {
-                        string res = JsonConvert.SerializeObject(new ResponseBody { responseCode = "501", responseMessage = "Not received correct response from CreateUpdateMandate " + caeteMandateUpdateResp, responseSource = "CreateUpdateMandate", proposalNumber = propNo, autoDebitStatus = debitStatus });
+                        string res = JsonConvert.SerializeObject(new ResponseBody { responseCode = "501", responseMessage = "Not received correct response from CreateUpdateMandate " + createMandateUpdateResp, responseSource = "CreateUpdateMandate", proposalNumber = propNo, autoDebitStatus = debitStatus });
                         hashParam.Clear();
                         hashParam.Add("@Id", serviceId);
                         hashParam.Add("@ResMessage", res);
@@ -736,13 +736,13 @@ namespace Juspay_AutoDebit
                 string postData = requestJson;
                 httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postData);
                 httpWebRequest.Timeout = 300 * 1000;
-                using (Stream stream_ = httpWebRequest.GetRequestStream())
+                using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
-                    if (stream_ == null)
+                    if (requestStream == null)
                         return false;
                     byte[] bytes = Encoding.UTF8.GetBytes(postData);
-                    stream_.Write(bytes, 0, bytes.Length);
-                    stream_.Close();
+                    requestStream.Write(bytes, 0, bytes.Length);
+                    requestStream.Close();
                 }
                 HttpWebResponse response = (HttpWebResponse)httpWebRequest.GetResponse();
                 string jsonResponse = new StreamReader((response.GetResponseStream()), Encoding.UTF8).ReadToEnd();
