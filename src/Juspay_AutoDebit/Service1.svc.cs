@@ -103,12 +103,12 @@ namespace Juspay_AutoDebit
         {
             Hashtable hashParam = new Hashtable();
             DAL dal = new DAL();
-            int serviceId, serviceId1, serviceId2, serviceId3;
+            int serviceId, serviceId1, serviceId2;
             XmlDictionaryReader reader = req.GetReaderAtBodyContents();
             var xmlDoc = new XmlDocument();
             xmlDoc.Load(reader);
             string xmlString = xmlDoc.InnerXml;
-            WebHookReq webHookReq = new WebHookReq();
+            WebHookReq webHookReq;
             using (StringReader textReader = new StringReader(xmlString)) { using (XmlReader xmlReader = XmlReader.Create(textReader)) { webHookReq = (WebHookReq)new DataContractJsonSerializer(typeof(WebHookReq)).ReadObject(xmlReader); } }
             string jsonMessage = string.Empty;
             using (var stream = new MemoryStream())
@@ -132,8 +132,7 @@ namespace Juspay_AutoDebit
             string savePropResp = string.Empty, colpreResp = string.Empty, issueQuoteResp = string.Empty, issuePolResp = string.Empty, createMandateUpdateResp = string.Empty;
             WebHookOrder order = webHookReq.content.order;
             PaymentGatewayResponse pgResp = order.payment_gateway_response;
-            TxnDetail txnDetail = new TxnDetail();
-            txnDetail = order.txn_detail;
+            TxnDetail txnDetail = order.txn_detail;
             string eventName = webHookReq.event_name;
             string propNo = order.udf1;
             string debitStatus = txnDetail.status;
@@ -143,7 +142,7 @@ namespace Juspay_AutoDebit
                 if (eventName.ToUpper().Equals("ORDER_SUCCEEDED"))
                 {
                     #region CreateUpdateMandate
-                    string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created.ToString()), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
+                    string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
                     hashParam.Clear();
                     hashParam.Add("@RequestUri", createMandateUpdate);
                     hashParam.Add("@RequestMessage", createMandateUpdateReqStr);
@@ -161,7 +160,7 @@ namespace Juspay_AutoDebit
                             #region CollectPremium 
                             string amount = txnDetail.txn_amount.ToString();
                             string insNumber = txnDetail.txn_uuid.ToString();
-                            string insDate = ReturnCollDate(txnDetail.created.ToString());
+                            string insDate = ReturnCollDate(txnDetail.created);
                             string currency = txnDetail.currency;
                             string imd = order.udf4;
                             string proposerName = order.udf2, proposerCode = order.udf3;
@@ -177,8 +176,7 @@ namespace Juspay_AutoDebit
                             dal.execute_sprc("SP_UpdateLogs", hashParam);
                             if (colpreResp != null && colpreResp != string.Empty && !colpreResp.Contains("404 Not Found"))
                             {
-                                CollectPremium_Resp collectPremiumResponse = new CollectPremium_Resp();
-                                collectPremiumResponse = JsonConvert.DeserializeObject<CollectPremium_Resp>(colpreResp);
+                                CollectPremium_Resp collectPremiumResponse = JsonConvert.DeserializeObject<CollectPremium_Resp>(colpreResp);
                                 if (collectPremiumResponse.response.responseCode == "200")
                                 {
                                     #region ISSUE_QUOTE 
@@ -192,7 +190,7 @@ namespace Juspay_AutoDebit
                                     hashParam.Add("@Id", serviceId1);
                                     hashParam.Add("@ResMessage", issueQuoteResp);
                                     dal.execute_sprc("SP_UpdateLogs", hashParam);
-                                    IssueQuote_Resp issueQuoteResponse = new IssueQuote_Resp();
+                                    IssueQuote_Resp issueQuoteResponse;
                                     if (issueQuoteResp != null && issueQuoteResp != string.Empty && !issueQuoteResp.Contains("Not Found"))
                                     {
                                         issueQuoteResponse = JsonConvert.DeserializeObject<IssueQuote_Resp>(issueQuoteResp);
@@ -210,7 +208,7 @@ namespace Juspay_AutoDebit
                                             hashParam.Add("@ResMessage", issuePolResp);
                                             dal.execute_sprc("SP_UpdateLogs", hashParam);
 
-                                            IssuePolicyResp issuePolResponse = new IssuePolicyResp();
+                                            IssuePolicyResp issuePolResponse;
                                             if (issuePolResp != null && issuePolResp != string.Empty && !issuePolResp.Contains("404 Not Found"))
                                             {
                                                 issuePolResponse = JsonConvert.DeserializeObject<IssuePolicyResp>(issuePolResp);
@@ -365,7 +363,7 @@ namespace Juspay_AutoDebit
                 else //Debit Status Success/Failure
                 {
                     #region CreateUpdateMandate
-                    string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created.ToString()), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
+                    string createMandateUpdateReqStr = CreateUpdateMandateReqGen(txnDetail.status, order.udf1, ReturnCollDate(txnDetail.created), txnDetail.txn_amount.ToString(), order.bank_error_message, order.customer_id);
                     hashParam.Clear();
                     hashParam.Add("@RequestUri", createMandateUpdate);
                     hashParam.Add("@RequestMessage", createMandateUpdateReqStr);
@@ -733,14 +731,13 @@ namespace Juspay_AutoDebit
                 httpWebRequest.Proxy = null;
                 httpWebRequest.ProtocolVersion = HttpVersion.Version11;
                 httpWebRequest.ContentType = "application/json";
-                string postData = requestJson;
-                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postData);
+                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(requestJson);
                 httpWebRequest.Timeout = 300 * 1000;
                 using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
                     if (requestStream == null)
                         return false;
-                    byte[] bytes = Encoding.UTF8.GetBytes(postData);
+                    byte[] bytes = Encoding.UTF8.GetBytes(requestJson);
                     requestStream.Write(bytes, 0, bytes.Length);
                     requestStream.Close();
                 }
